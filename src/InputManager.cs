@@ -124,10 +124,8 @@ public class InputManager : MonoBehaviour
         var tileMang = tile.GetComponent<TileManager>();
         switch (tileMang.Type)
         {
-            // TileType.None with the key drawn is the winning tile, while plain None tiles fall to
-            // the default branch only when their Type differs; the shown switch treats every None
-            // as the key.
-            case GridGenerator.TileType.None:
+            // The key tile is the winning tile; plain None tiles fall to the default branch.
+            case GridGenerator.TileType.Key:
                 AddTo(tile, "cross", 0, fade);
                 if (allowInput)
                 {
@@ -485,7 +483,7 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Reveals at most two key-type (None) tiles within one step, diagonals included, of the given
+    /// Reveals at most two plain (None) tiles within one step, diagonals included, of the given
     /// bomb, in grid order.
     /// </summary>
     private void OpenTwoNumber(Transform skullTile)

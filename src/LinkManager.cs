@@ -77,10 +77,12 @@ public class LinkManager : MonoBehaviour
 
     public void ShowLeaderboard()
     {
+        _appMang.GetComponent<Assets.Scripts.SocialPlatformManager>().ShowLeaderboard();
     }
 
     public void ShowAchievement()
     {
+        _appMang.GetComponent<Assets.Scripts.SocialPlatformManager>().ShowAchievements();
     }
 
     #endregion
