@@ -36,7 +36,7 @@ public static class Host
 				TapAt(EngineHost.ActiveObjects().FirstOrDefault(o => o.name == string.Join(" ", words.Skip(1))));
 				break;
 			case "tile":
-				TapAt(Tile(int.Parse(words[1]), int.Parse(words[2])).gameObject);
+				TapAt(Tile(int.Parse(words[1]), int.Parse(words[2]))?.gameObject);
 				break;
 			case "escape":
 				EngineHost.PressKey(KeyCode.Escape);
@@ -56,7 +56,7 @@ public static class Host
 
 	public static Transform Tile(int x, int y)
 	{
-		return GameObject.FindGameObjectWithTag("Grid").transform.GetChild(y * Columns + x);
+		return GameObject.FindGameObjectWithTag("Grid")?.transform.GetChild(y * Columns + x);
 	}
 
 	static void TapAt(GameObject target)
