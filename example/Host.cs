@@ -59,7 +59,7 @@ public static class Host
 		return GameObject.FindGameObjectWithTag("Grid")?.transform.GetChild(y * Columns + x);
 	}
 
-	static void TapAt(GameObject target)
+	public static void TapAt(GameObject target)
 	{
 		if (target == null)
 			Console.WriteLine("nothing of that name is shown");
