@@ -58,20 +58,17 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 
 		public Transform transform { get { return collider.transform; } }
 	}
 
-	/// <summary>A box of size (1, 1) unless set, around its object's position.</summary>
+	/// <summary>A box of size 1 x 1 around its object's position.</summary>
 	public class Collider : Behaviour
 	{
-		public Vector2 size = new Vector2(1, 1);
-
 		internal bool Holds(Vector3 point)
 		{
 			var centre = transform.position;
-			return Math.Abs(point.x - centre.x) <= size.x / 2 && Math.Abs(point.y - centre.y) <= size.y / 2;
+			return Math.Abs(point.x - centre.x) <= 0.5f && Math.Abs(point.y - centre.y) <= 0.5f;
 		}
 	}
 
@@ -88,7 +85,7 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			var hit = Hit(ray, false);
-			hitInfo = new RaycastHit { collider = hit, point = hit == null ? Vector3.zero : new Vector3(ray.origin.x, ray.origin.y, hit.transform.position.z) };
+			hitInfo = new RaycastHit { collider = hit };
 			return hit != null;
 		}
 

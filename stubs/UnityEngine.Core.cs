@@ -56,8 +56,6 @@ namespace UnityEngine
 			EngineHost.Roots.Add(this);
 		}
 
-		public bool activeSelf { get { return _active; } }
-
 		internal bool activeInHierarchy
 		{
 			get { return _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -139,7 +137,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } }
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 

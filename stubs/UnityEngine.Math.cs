@@ -53,11 +53,6 @@ namespace UnityEngine
 		{
 			return a + (b - a) * Mathf.Clamp01(t);
 		}
-
-		public override string ToString()
-		{
-			return "(" + x + ", " + y + ", " + z + ")";
-		}
 	}
 
 	/// <summary>Keeps the Euler angles it was made from, as the engine shows them (0 to 360).</summary>
