@@ -34,9 +34,10 @@ public class GridGenerator : MonoBehaviour {
 				_tiles.Add (tile);
 			}
 
-		if (!PlayerPrefs.HasKey ("tutored") && appMang.TutorialStage == 1)
+		var tutored = PlayerPrefs.HasKey ("tutored");
+		if (!tutored && appMang.TutorialStage == 1)
 			PlaceKey (12);
-		else if (!PlayerPrefs.HasKey ("tutored") && appMang.TutorialStage == 2)
+		else if (!tutored && appMang.TutorialStage == 2)
 		{
 			_tiles[10].Type = _tiles[14].Type = _tiles[16].Type = TileType.Bomb;
 			PlaceKey (24);

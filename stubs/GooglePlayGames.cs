@@ -1,4 +1,4 @@
-// Stand-in for the Play Games sign-in and achievements service (GooglePlayGames): keeps what it is told in
+// Stand-in for the Play Games sign-in and achievements service (GooglePlayGames): keeps the reported progress in
 // memory, prints each request and answers every callback with true.
 using System;
 using System.Collections.Generic;
@@ -18,7 +18,6 @@ namespace GooglePlayGames
 		}
 
 		readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
-		readonly Dictionary<string, int> _steps = new Dictionary<string, int>();
 
 		public static PlayGamesPlatform Instance { get; private set; }
 
@@ -48,7 +47,7 @@ namespace GooglePlayGames
 
 		public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
 		{
-			_steps[achievementID] = steps + (_steps.TryGetValue(achievementID, out var old) ? old : 0);
+			_progress.TryAdd(achievementID, 0);
 			EngineHost.Print("play games: increment " + achievementID + " by " + steps);
 			callback(true);
 		}
@@ -56,8 +55,7 @@ namespace GooglePlayGames
 		public void LoadAchievements(Action<IAchievement[]> callback)
 		{
 			EngineHost.Print("play games: load achievements");
-			callback(_progress.Keys.Union(_steps.Keys)
-				.Select(id => new Achievement { id = id, percentCompleted = _progress.TryGetValue(id, out var p) ? p : 0 }).ToArray());
+			callback(_progress.Select(p => new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)

@@ -119,13 +119,13 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 	}
 
-	/// <summary>Stops once its duration has passed since it was made.</summary>
+	/// <summary>Stops once a second has passed since it was made.</summary>
 	public sealed class ParticleSystem : Component
 	{
-		public float duration = 1;
+		const float Duration = 1;
 		float _startTime;
 
-		public bool isStopped { get { return Time.time - _startTime >= duration; } }
+		public bool isStopped { get { return Time.time - _startTime >= Duration; } }
 
 		void Awake()
 		{
