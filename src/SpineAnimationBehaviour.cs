@@ -56,8 +56,7 @@ public class SpineAnimationBehaviour : MonoBehaviour {
     {
         if (eventAction == null)
             eventAction = new Dictionary<string, UnityAction>();
-        // Add throws on a duplicate event name. Init replaces this dictionary, so register actions
-        // only after Init has run.
+        // Add throws on a duplicate event name. Init keeps actions registered before it runs.
         eventAction.Add(eventname,action);
     }
 
@@ -85,8 +84,8 @@ public class SpineAnimationBehaviour : MonoBehaviour {
     /// <param name="e"></param>
     void OnEventAnimation(Spine.AnimationState state, int trackIndex, Spine.Event e)
     {
-        // Init creates eventAction in the same call that subscribes this handler, so it is never
-        // null here.
+        // Init makes sure of eventAction in the same call that subscribes this handler, so it is
+        // never null here.
         if (eventAction.ContainsKey(e.ToString()))
         {
             eventAction[e.ToString()].Invoke();
@@ -224,7 +223,8 @@ public class SpineAnimationBehaviour : MonoBehaviour {
             skeletonAnimation.state.Complete += OnCompleteAnimation;
             skeletonAnimation.state.Event += OnEventAnimation;
 
-            eventAction = new Dictionary<string, UnityAction>();
+            if (eventAction == null)
+                eventAction = new Dictionary<string, UnityAction>();
             isInited = true;
         }
     }
