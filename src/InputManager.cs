@@ -34,9 +34,7 @@ public class InputManager : MonoBehaviour
     {
         _appMang = GameObject.FindGameObjectWithTag("GameManager");
         _sound = SoundManager.Instance;
-        // Time.time is near zero during Awake, so the seed is almost always 0 and the same ghost
-        // index tends to be picked each launch.
-        var random = new System.Random((int)Time.time);
+        var random = new System.Random();
         var index = random.Next(2);
         // Ghost prefabs are looked up by index, so Resources must hold Ghost0 and Ghost1 for
         // Next(2) to succeed.

@@ -19,7 +19,7 @@ public class SoundManager : MonoBehaviour {
     void Awake()
     {
         Instance = this;
-        _soundGen = new System.Random((int)Time.deltaTime);
+        _soundGen = new System.Random();
         for (int a = 0; a < Sounds.Count; a++)
         {
             _sources[a].playOnAwake = false;
@@ -54,7 +54,7 @@ public class SoundManager : MonoBehaviour {
 
         // Skipped once the player has won; needs a Ghost-tagged object with GhostFX.
         if (!GameObject.FindGameObjectWithTag("Ghost").GetComponent<GhostFX>().PlayerWin)
-            _sources[_soundGen.Next(SoundData.Scare1, SoundData.Scare3)].Play();
+            _sources[_soundGen.Next(SoundData.Scare1, SoundData.Scare3 + 1)].Play();
     }
 
     public IEnumerator FadeOutSound(float fadeTime, int sound)

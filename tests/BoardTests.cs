@@ -99,7 +99,7 @@ public class BoardTests : GameTest
 		Run("wait 1");
 		Assert.Equal("normal_appear", MaskAnimation.AnimationName);
 		Run("wait 9");
-		Assert.Contains(PrintedSince(from), l => l == "sound: play Scare1" || l == "sound: play Scare2");
+		Assert.Contains(PrintedSince(from), l => l.StartsWith("sound: play Scare"));
 		Run("tap BloodyFace");
 		Assert.Equal("normal_disappear", MaskAnimation.AnimationName);
 		Run("wait 1");

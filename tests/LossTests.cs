@@ -52,7 +52,7 @@ public class LossTests : GameTest
 		Run("wait 1", "tap SaveGif");
 		var gif = Directory.GetFiles(Data, "*.gif").Single();
 		Assert.Equal("GIF89a", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(gif), 0, 6));
-		Assert.Contains("android: startActivity action=android.intent.action.SEND type=image/jpeg extras=android.intent.extra.STREAM=file://"
+		Assert.Contains("android: startActivity action=android.intent.action.SEND type=image/gif extras=android.intent.extra.STREAM=file://"
 			+ gif + ", android.intent.extra.TEXT=How I died in ghostsweeper", EngineHost.Output);
 		Assert.Equal("Playback saved in your SD card, Tap to continue", Guide);
 		Run("wait 1");
