@@ -7,9 +7,6 @@ using UnityEngine.Advertisements;
 public class LinkManager : MonoBehaviour
 {
     private ApplicationManager _appMang;
-    /// <summary>
-    /// Named constant is not referenced in the shown members.
-    /// </summary>
     private const string StudioName = "Obvofen";
     public static LinkManager Instance;
     private bool _boardShown;
